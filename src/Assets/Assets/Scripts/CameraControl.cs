@@ -435,6 +435,22 @@ public partial class CameraControl : MonoBehaviour
         return FindNearest(tag, position, out trf);
     }
 
+    // none: null, infinitely far
+    public static Transform FindNearest(string tag, Vector2 position, out Vector2 nearestPosition)
+    {
+        Transform nearest = null;
+        nearestPosition = new Vector2(Mathf.Infinity, Mathf.Infinity);
+        foreach (GameObject candidate in GameObject.FindGameObjectsWithTag(tag))
+        {
+            if (Vector2.Distance(position, candidate.transform.position) < Vector2.Distance(position, nearestPosition))
+            {
+                nearest = candidate.transform;
+                nearestPosition = nearest.position;
+            }
+        }
+        return nearest;
+    }
+
     public void OnGUI()
     {
         GUIStyle box = new GUIStyle(GUI.skin.box);
