@@ -41,16 +41,18 @@ public class TileMap
         }
         texture.Apply();
 
-        for (int i = 0; i <= 4; i++)
+        for (int i = 0; i < 4; i++)
         {
-            Vector2 open = FindOpenTile(new Rect(0, 0, 100, 100), new Vector2(), 0, -1);
-            resourceConverter = new Vector2(open.x, 100 - open.y);
-            if (i < 4)
-            {
-                resourceSpawners.Add(resourceConverter);
-            }
+            resourceSpawners.Add(OpenMapPoint());
         }
+        resourceConverter = OpenMapPoint();
         return Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0), texture.width / 100.0f);
+    }
+
+    Vector2 OpenMapPoint()
+    {
+        Vector2 open = FindOpenTile(new Rect(0, 0, 100, 100), new Vector2(), 0, -1);
+        return new Vector2(open.x, 100 - open.y);
     }
 
     public TileType GetTileType(Vector2 mapPosition)
