@@ -37,9 +37,9 @@ public class CharacterCore : MonoBehaviour
     protected void WalkTowards(Vector3 target)
     {
         Vector3 way = target - transform.position;
+        float reach = speed * Time.deltaTime;
         foreach (Vector3 move in new Vector3[] { way, new Vector3(way.x, 0), new Vector3(0, way.y) })
         {
-            float reach = speed * Time.deltaTime;
             Vector3 next = transform.position + (move.magnitude > reach ? move.normalized * reach : move);
             if (map.IsOpen(new Vector2(next.x, 100 - next.y)))
             {
