@@ -128,7 +128,7 @@ public partial class CameraControl : MonoBehaviour
         resourceConverter.GetComponent<SpriteRenderer>().sortingOrder = short.MaxValue;
         resourceConverter.transform.position = new Vector3(map.resourceConverter.x, 100 - map.resourceConverter.y);
             
-        player = (Transform)Instantiate(playerPrefab, FindSpawnPoint(new Rect(20, 20, 60, 60)), Quaternion.identity);
+        player = Instantiate(playerPrefab, FindSpawnPoint(new Rect(20, 20, 60, 60)), Quaternion.identity);
        
 
         // customized spawning of the enemies
@@ -136,15 +136,15 @@ public partial class CameraControl : MonoBehaviour
         EnemyController.killCounter = 1;
         for (int i = 0; i < 2; i++)
         {
-            Vector2 spawn = FindSpawnPoint(new Rect(10, 10, 80, 80), (Vector2)player.transform.position, 10);
-            enemies.Add((Transform)Instantiate(enemyPrefab, spawn, Quaternion.identity));
+            Vector2 spawn = FindSpawnPoint(new Rect(10, 10, 80, 80), player.transform.position, 10);
+            enemies.Add(Instantiate(enemyPrefab, spawn, Quaternion.identity));
         }
 
         // Create slaves for player
         Rect newSlavePosition = new Rect(player.transform.position.x - 8, player.transform.position.y - 4, 16, 8);
         for (int i = 0; i < 4; i++)
         {
-            Vector2 spawn = FindSpawnPoint(newSlavePosition, (Vector2)player.transform.position, 1);
+            Vector2 spawn = FindSpawnPoint(newSlavePosition, player.transform.position, 1);
             Instantiate(slavePrefab, spawn, Quaternion.identity);
         }
         Resources.UnloadUnusedAssets();
@@ -279,15 +279,15 @@ public partial class CameraControl : MonoBehaviour
         {
             if (enemies[i] == null)
             {
-                Vector2 spawn = FindSpawnPoint(new Rect(10, 10, 80, 80), (Vector2)player.transform.position, 10);
-                enemies[i] = (Transform)Instantiate(enemyPrefab, spawn, Quaternion.identity);
+                Vector2 spawn = FindSpawnPoint(new Rect(10, 10, 80, 80), player.transform.position, 10);
+                enemies[i] = Instantiate(enemyPrefab, spawn, Quaternion.identity);
             }
         }
 
         if (EnemyController.killCounter == enemies.Count)
         {
-            Vector2 spawn = FindSpawnPoint(new Rect(10, 10, 80, 80), (Vector2)player.transform.position, 10);
-            enemies.Add((Transform)Instantiate(enemyPrefab, spawn, Quaternion.identity));
+            Vector2 spawn = FindSpawnPoint(new Rect(10, 10, 80, 80), player.transform.position, 10);
+            enemies.Add(Instantiate(enemyPrefab, spawn, Quaternion.identity));
             EnemyController.killCounter = 1;
             PlayerControl.IncreaseScore(150 * enemies.Count);
         }
@@ -424,7 +424,7 @@ public partial class CameraControl : MonoBehaviour
     Vector2 GetMousePositionAsWorldPosition()
     {
         Camera cam = GetComponent<Camera>();
-        Vector2 mouseScreenPos = (Vector2)Input.mousePosition;
+        Vector2 mouseScreenPos = Input.mousePosition;
         Vector3 p = cam.ScreenToWorldPoint(new Vector3(mouseScreenPos.x, mouseScreenPos.y, cam.nearClipPlane));
         return new Vector2(p.x, p.y);
     }
