@@ -431,8 +431,7 @@ public partial class CameraControl : MonoBehaviour
 
     public static Transform FindNearest(string tag, Vector2 position)
     {
-        Vector2 trf = new Vector2();
-        return FindNearest(tag, position, out trf);
+        return FindNearest(tag, position, out _);
     }
 
     // none: null, infinitely far
