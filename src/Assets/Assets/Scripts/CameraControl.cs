@@ -397,22 +397,22 @@ public partial class CameraControl : MonoBehaviour
     void CamMove()
     {
 
-        float xPos = Input.GetAxis("Horizontal");
-        float zPos = Input.GetAxis("Vertical");
+        float horizontal = Input.GetAxis("Horizontal");
+        float vertical = Input.GetAxis("Vertical");
         
-        var x = xPos * cameraSpeed * Time.deltaTime;
-        var z = zPos * cameraSpeed * Time.deltaTime;
+        var x = horizontal * cameraSpeed * Time.deltaTime;
+        var y = vertical * cameraSpeed * Time.deltaTime;
 
-        transform.Translate(x, z, 0);
+        transform.Translate(x, y, 0);
 
         Vector3 mins = GetComponent<Camera>().ScreenToWorldPoint(new Vector3(0, 0, -transform.position.z));
         Vector3 maxs = GetComponent<Camera>().ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, -transform.position.z));
 
-        float xt = (maxs.x - mins.x)/2;
-        float yt = (maxs.y - mins.y)/2;
+        float halfWidth = (maxs.x - mins.x)/2;
+        float halfHeight = (maxs.y - mins.y)/2;
 
-        float xPosition = Mathf.Clamp(transform.position.x, boundingBox.xMin + xt, boundingBox.xMax - xt);
-        float yPosition = Mathf.Clamp(transform.position.y, boundingBox.yMin + yt, boundingBox.yMax - yt);
+        float xPosition = Mathf.Clamp(transform.position.x, boundingBox.xMin + halfWidth, boundingBox.xMax - halfWidth);
+        float yPosition = Mathf.Clamp(transform.position.y, boundingBox.yMin + halfHeight, boundingBox.yMax - halfHeight);
         
         transform.position = new Vector3(xPosition, yPosition, transform.position.z);
     }
