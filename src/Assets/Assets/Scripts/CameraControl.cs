@@ -306,15 +306,15 @@ public partial class CameraControl : MonoBehaviour
             character.GetComponent<SpriteRenderer>().sortingOrder = Mathf.FloorToInt(Mathf.Clamp( -character.transform.position.y * 600 + 30000, short.MinValue,short.MaxValue));
         }
 
-        GameObject[] enes = GameObject.FindGameObjectsWithTag("Enemy");
+        GameObject[] enemyObjects = GameObject.FindGameObjectsWithTag("Enemy");
 
-        for(int i = 0; i<enes.Length - 1; i++)
+        for(int i = 0; i<enemyObjects.Length - 1; i++)
         {
-            EnemyController eci = enes[i].GetComponent<EnemyController>();
+            EnemyController eci = enemyObjects[i].GetComponent<EnemyController>();
             Rect ri = CharacterCore.RectToWorldSpace( eci.transform, eci.hitBox);
-            for (int j = i + 1; j < enes.Length; j++)
+            for (int j = i + 1; j < enemyObjects.Length; j++)
             {
-                EnemyController ecj = enes[j].GetComponent<EnemyController>();
+                EnemyController ecj = enemyObjects[j].GetComponent<EnemyController>();
                 Rect rj = CharacterCore.RectToWorldSpace(ecj.transform, ecj.hitBox);
 
                 if (ri.Overlaps(rj))
@@ -372,12 +372,12 @@ public partial class CameraControl : MonoBehaviour
         }
 
         Bounds levelBounds = background.bounds;
-        Rect levelBD = new Rect(levelBounds.min.x, levelBounds.min.y, levelBounds.max.x - levelBounds.min.x, levelBounds.max.y - levelBounds.min.y);
+        Rect levelRect = new Rect(levelBounds.min.x, levelBounds.min.y, levelBounds.max.x - levelBounds.min.x, levelBounds.max.y - levelBounds.min.y);
 
         // Do the camera.
         if (player != null)
         {
-            GetComponent<FollowTarget>().DoFollow(player.position, levelBD);
+            GetComponent<FollowTarget>().DoFollow(player.position, levelRect);
         }
 
         return CameraMode.FollowMode;
@@ -459,9 +459,9 @@ public partial class CameraControl : MonoBehaviour
         label.fontSize = 32;
         label.alignment = TextAnchor.MiddleCenter;
 
-        GUIStyle sizesm = new GUIStyle(label);
-        sizesm.fontSize = 24;
-        sizesm.alignment = TextAnchor.UpperLeft;
+        GUIStyle smallLabel = new GUIStyle(label);
+        smallLabel.fontSize = 24;
+        smallLabel.alignment = TextAnchor.UpperLeft;
 
 
         if (!showScores)
@@ -505,7 +505,7 @@ public partial class CameraControl : MonoBehaviour
                 {
                     continue;
                 }
-                GUI.Label(new Rect(40, 70 + (36 * i), Screen.width, Screen.height), string.Empty + (i + 1) + ":     " + s, sizesm);
+                GUI.Label(new Rect(40, 70 + (36 * i), Screen.width, Screen.height), string.Empty + (i + 1) + ":     " + s, smallLabel);
             }
 
             GUI.DrawTexture(new Rect(40 + (Screen.width - (Screen.width / 3) * 2), 120,
